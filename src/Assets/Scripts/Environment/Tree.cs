@@ -1,0 +1,8 @@
+using Fusion;
+using UnityEngine;
+using UnityEngine.Tilemaps;
+
+public class Tree : DestructableEntity
+{
+
+}

@@ -1,0 +1,11 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class VoidMenu : MonoBehaviour
+{
+
+    public virtual void OnOpen()
+    {
+        
+    }
+}

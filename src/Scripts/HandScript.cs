@@ -1,0 +1,10 @@
+using UnityEngine;
+using Fusion;
+
+public class HandScript : NetworkBehaviour
+{
+    public virtual void Interact()
+    {
+
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class EaseTester : MonoBehaviour
+{
+    public LineRenderer lr;
+    int points = 500;
+    private void FixedUpdate()
+    {
+        lr.positionCount = points;
+        Vector3[] ponts = new Vector3[points];
+
+        for (int i = 0; i < points; i++)
+        {
+            ponts[i] = new Vector2(i, EaseMethods.OutSine(0.2f * i) * 55f);
+        }
+        lr.SetPositions(ponts);
+    }
+}
