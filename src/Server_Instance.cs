@@ -13,12 +13,12 @@ public class GameManager : NetworkBehaviour
     NetworkObject netObject;
 
     [Networked]
-    private int Seed { get; set; }
+    public int Seed { get; set; }
 
     [Networked]
-    private bool Generated { get; set; }
+    public bool Generated { get; set; }
     [Networked]
-    private bool GeneratedEntities { get; set; }
+    public bool GeneratedEntities { get; set; }
 
     private void Awake()
     {

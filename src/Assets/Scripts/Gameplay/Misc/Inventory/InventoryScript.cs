@@ -29,6 +29,9 @@ public class InventoryScript : MonoBehaviour
             GameObject g = Instantiate(itemSlot, slotParent);
             var acc = g.GetComponent<ItemSlotScript>();
             acc.UpdateSlot(Inventory.GetSlot(i));
+            int index = i;
+            acc.hover = () => OnHover(index);
+            acc.stophover = () => info.Show(false);
             slots.Add(acc);
         }
         

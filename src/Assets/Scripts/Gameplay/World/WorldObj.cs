@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class WorldObj : ScriptableObject
+{
+    public string Scene;
+    public bool SavePosition;
+}

@@ -1,0 +1,7 @@
+using Fusion;
+using UnityEngine;
+
+public class Entity : NetworkBehaviour
+{
+    protected SpriteRenderer sr;
+}

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the example's game afresh, as `dotnet run --project example` would, and runs its commands.
+public class Play
+{
+    public readonly string Data = Path.Combine(Path.GetTempPath(), "tilemania-tests", Guid.NewGuid().ToString());
+    readonly StringWriter output = new StringWriter();
+    readonly Host host;
+
+    public Play(bool offline = false, string name = null, Action<string> prepare = null)
+    {
+        Inventory.ItemInventory.Clear();
+        Inventory.Stats = new SaveSlot().stats.ToList();
+        Inventory.XP = 0;
+        GameManager.CurrentSave = null;
+        SaveSlot.CurrentWorld = null;
+        LoadingManager.PLAYER_NAME = LoadingManager.PLAYER_ID = null;
+        LoadingManager.CONNECTED = LoadingManager.PLAYING_ONLINE = false;
+        Directory.CreateDirectory(Data);
+        prepare?.Invoke(Data);
+        Console.SetOut(output);
+        UnityEngine.Random.InitState(7);
+        Host.Start(offline, name, Data);
+        host = new Host(output);
+    }
+
+    public string Do(params string[] commands)
+    {
+        output.GetStringBuilder().Clear();
+        foreach (var c in commands) host.Run(c);
+        Assert.Empty(Engine.Errors);
+        return output.ToString();
+    }
+}
