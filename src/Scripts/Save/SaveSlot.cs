@@ -9,7 +9,8 @@ public class SaveSlot
 
     public SaveInventorySlot[] inventory = new SaveInventorySlot[0];
     public int XP;
-    public Stat[] stats = Inventory.Stats.Select(x => new Stat { Name = x.Name }).ToArray();
+    public Stat[] stats = new[] { Inventory.STRENGTH, Inventory.AGILITY, Inventory.CONTROL, Inventory.ENCHANTMENT, Inventory.FORTUNE }
+        .Select(x => new Stat { Name = x }).ToArray();
     public Vector2 lastPos;
     public string world = "Hub";
 
