@@ -135,7 +135,7 @@ public class Host
             for (int y = tex.height - 1; y >= 0; y--)
                 output.WriteLine(new string(Enumerable.Range(0, tex.width).Select(x => tex.GetPixel(x, y)).Select(p => p == Color.black ? '#' : p == Background ? '.' : 'o').ToArray()));
         else if (go.GetComponent<Tilemap>() is Tilemap m)
-            for (int y = m.origin.y + m.size.y - 1; y >= m.origin.y; y--)
-                output.WriteLine(new string(Enumerable.Range(m.origin.x, m.size.x).Select(x => m.GetTile(new Vector3Int(x, y, 0))?.name[0] ?? '.').ToArray()));
+            for (int y = m.origin.y + m.size.y; y >= m.origin.y - 1; y--)
+                output.WriteLine(new string(Enumerable.Range(m.origin.x - 1, m.size.x + 2).Select(x => m.GetTile(new Vector3Int(x, y, 0))?.name[0] ?? '.').ToArray()));
     }
 }

@@ -37,7 +37,7 @@ public class Play
     {
         output.GetStringBuilder().Clear();
         foreach (var c in commands) host.Run(c);
-        Assert.Empty(Engine.Errors);
+        Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
         return output.ToString();
     }
 }

@@ -94,7 +94,7 @@ namespace UnityEngine
             return p;
         }
         static float Fade(float t) => t * t * t * (t * (t * 6 - 15) + 10);
-        static float Grad(int h, float x, float y) => ((h & 1) == 0 ? x : -x) + ((h & 2) == 0 ? y : -y);
+        static float Grad(int h, float x, float y) => (h & 7) switch { 0 => x + y, 1 => y - x, 2 => x - y, 3 => -x - y, 4 => x, 5 => -x, 6 => y, _ => -y };
 
         public static float PerlinNoise(float x, float y)
         {

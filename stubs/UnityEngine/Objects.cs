@@ -78,7 +78,7 @@ namespace UnityEngine
         internal IEnumerable<Component> Walk(bool inactive)
         {
             if (!inactive && !activeSelf) yield break;
-            foreach (var c in components.ToList()) if (!c.dead) yield return c;
+            foreach (var c in components.ToList()) if (!c.dead || dead) yield return c;
             foreach (var t in transform.children.ToList())
                 foreach (var c in t.gameObject.Walk(inactive)) yield return c;
         }
