@@ -120,6 +120,11 @@ public static class Scenes
         tc.tileLayers = new List<GeneratedTiles> { Layer("Ground", 1, 0.5f, ("Beach", sand), ("Meadow", grass)) };
         var portal = Portal(new Vector2(1, 0.5f));
         new GameObject("HubManager", typeof(HubManager)).GetComponent<HubManager>().primaryPortal = portal;
+        var fence = new GameObject("Fence");
+        Child("FenceLine", fence, typeof(LineRenderer), typeof(LineSetter));
+        for (int i = 0; i < 4; i++) Child("Post", fence).transform.position = new Vector2(-3 + i, -1.5f);
+        var ease = new GameObject("EaseTester", typeof(LineRenderer), typeof(EaseTester)).GetComponent<EaseTester>();
+        ease.lr = ease.GetComponent<LineRenderer>();
         GameUI(hub);
     }
 
@@ -224,7 +229,8 @@ public static class Scenes
         Child("HandItem", hand.gameObject, typeof(NetworkGameobject), typeof(SpriteRenderer), typeof(Animator)).GetComponent<SpriteRenderer>().sprite = SpriteOf("Hand", new Color(0.9f, 0.7f, 0.6f));
         hand.vcam = Child("VirtualCamera", hand.gameObject, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
         hand.vcam.m_Lens.OrthographicSize = 6;
-        hand.TmousePos = Child("MousePos", p).transform;
+        hand.TmousePos = Child("MousePos", p, typeof(SpriteRenderer)).transform;
+        hand.TmousePos.GetComponent<SpriteRenderer>().sprite = SpriteOf("Cursor", Color.white);
         var player = p.GetComponent<Player>();
         player.Namer = namer;
         player.DestroyIfNetObjIsntMine = new List<GameObject> { hand.vcam.gameObject };
