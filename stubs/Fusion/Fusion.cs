@@ -58,15 +58,11 @@ namespace Fusion
         public int PlayerCount;
     }
 
-    public class StartGameResult
-    {
-        public bool Ok;
-    }
+    public class StartGameResult { }
 
     public class NetworkObject : Behaviour
     {
         public bool HasStateAuthority { get; internal set; }
-        public NetworkRunner Runner { get; internal set; }
     }
 
     public class NetworkBehaviour : MonoBehaviour
@@ -106,7 +102,7 @@ namespace Fusion
             var player = new PlayerRef { PlayerId = ActivePlayers.Count + 1 };
             ActivePlayers.Add(player);
             callbacks.ToList().ForEach(c => c.OnPlayerJoined(this, player));
-            return Task.FromResult(new StartGameResult { Ok = true });
+            return Task.FromResult(new StartGameResult());
         }
 
         public NetworkObject Spawn(NetworkPrefabRef prefab, Vector3 position, Quaternion rotation, PlayerRef? inputAuthority = null) =>
@@ -116,7 +112,6 @@ namespace Fusion
         {
             var clone = Instantiate(prefab, position, rotation);
             var obj = clone.GetComponent<NetworkObject>();
-            obj.Runner = this;
             obj.HasStateAuthority = true;
             var behaviours = clone.gameObject.GetComponentsInChildren<NetworkBehaviour>(true);
             foreach (var b in behaviours)
