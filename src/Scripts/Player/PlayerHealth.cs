@@ -4,11 +4,9 @@ public class PlayerHealth : MonoBehaviour
 {
     public EntityData data = new EntityData();
     public int hp;
-    Player player;
 
     public void Init(Player _player)
     {
-        player = _player;
         HealToFull();
     }
 

@@ -3,11 +3,9 @@ using UnityEngine;
 public class PlayerVisuals : MonoBehaviour
 {
     public Animator anim;
-    Player player;
 
     public void Init(Player _player)
     {
-        player = _player;
         anim = GetComponent<Animator>();
     }
 }
