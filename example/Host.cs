@@ -57,11 +57,7 @@ public class Host
         return hash < 0 ? (s, 0) : (s.Substring(0, hash), int.Parse(s.Substring(hash + 1)));
     }
 
-    static IEnumerable<CanvasGroup> Groups(Transform t)
-    {
-        for (; t != null; t = t.parent)
-            if (t.TryGetComponent(out CanvasGroup g)) yield return g;
-    }
+    static IEnumerable<CanvasGroup> Groups(Transform t) => Ancestors(t).Select(a => a.GetComponent<CanvasGroup>()).Where(g => g != null);
 
     GameObject Find(string s)
     {

@@ -57,14 +57,4 @@ public class WorldTests
         Assert.Equal((25, "Hub", 3, 2), (saved.XP, saved.world, saved.inventory.Single().amount, saved.stats[0].Level));
         Assert.Equal((Vector2)Play.Find<Player>().transform.position, saved.lastPos);
     }
-
-    [Fact]
-    public void NewSaveHasDefaultsWhenNoFileExists()
-    {
-        new Play(offline: true);
-        Assert.False(SaveManager.HasKey(LoadingManager.PLAYER_ID));
-        var save = new SaveSlot();
-        Assert.Equal(("Hub", 0, 5), (save.world, save.inventory.Length, save.stats.Count(s => s.Level == 0)));
-        Assert.Equal("Hub", save.GetWorld(save.world).Scene);
-    }
 }

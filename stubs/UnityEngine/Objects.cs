@@ -13,7 +13,6 @@ namespace UnityEngine
         static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.dead;
         public static bool operator ==(Object a, Object b) => Alive(a) && Alive(b) ? ReferenceEquals(a, b) : Alive(a) == Alive(b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public override string ToString() => name;
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, parent, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Clone(original, null, position);
