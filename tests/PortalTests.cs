@@ -109,6 +109,7 @@ public class PortalTests
         Assert.Contains("Fusion: started a Single session", play.Do("click ToIsland", "wait 4"));
         Assert.Equal(new[] { "DontDestroyOnLoad", "Island" }, Engine.Scenes);
         Assert.Equal((40, "Island"), (SaveManager.Load<SaveSlot>(null).XP, SaveSlot.CurrentWorld.name));
+        Assert.Contains("XPText: \"40 xp\"", play.Do("show XP"));
         Assert.NotEmpty(TileGenerator.Instance.generatedEntities);
     }
 }

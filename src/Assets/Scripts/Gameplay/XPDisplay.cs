@@ -18,7 +18,7 @@ public class XPDisplay : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        UpdateText(0, 0);
+        UpdateText(Inventory.XP, Inventory.XP);
     }
 
     public void UpdateText(int from, int to)
