@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using Cinemachine;
+using Fusion;
 using LootLocker.Requests;
 using TMPro;
 using UnityEngine;
@@ -23,7 +24,7 @@ public class Host
         Engine.Reset();
         Directory.CreateDirectory(data);
         Application.persistentDataPath = data;
-        LootLockerSDKManager.Reachable = !offline;
+        LootLockerSDKManager.Reachable = NetworkRunner.Reachable = !offline;
         LootLockerSDKManager.PlayerName = name ?? "";
         Scenes.Register();
         Engine.Start();

@@ -39,12 +39,16 @@ public class ItemTests
     }
 
     [Fact]
-    public void TouchedPickupGoesToTheInventoryShrinksAndIsDespawned()
+    public void PickupTouchedByTheLocalPlayerGoesToTheInventoryOnceShrinksAndIsDespawned()
     {
         var play = new Play(offline: true, save: "{\"world\":\"Island\"}");
         play.Do("wait 1.5", "click PlayOffline", "wait 3");
         var stone = Object.FindObjectsOfType<ItemScript>().First(s => s.name == "Stone(Clone)");
-        play.Do("send Stone(Clone) OnTriggerEnter2D Player(Clone)", "wait 0.1");
+        Object.Instantiate(Player.Instance, Vector3.zero, Quaternion.identity).name = "Other";
+        Assert.True(Player.Initialized);
+        play.Do("send Stone(Clone) OnTriggerEnter2D Other");
+        Assert.Empty(Inventory.ItemInventory);
+        play.Do("send Stone(Clone) OnTriggerEnter2D Player(Clone)", "send Stone(Clone) OnTriggerEnter2D Player(Clone)", "wait 0.1");
         Assert.Equal(("Stone", 1), (Inventory.ItemInventory[0].item.name, Inventory.ItemInventory[0].amount));
         Assert.InRange(stone.transform.localScale.x, 0.01f, 0.99f);
         play.Do("wait 0.2");

@@ -14,6 +14,17 @@ public class SignInTests
     }
 
     [Fact]
+    public void AFailedNameFetchAfterSignInStillOpensTheMenu()
+    {
+        var play = new Play(name: "Ann");
+        play.Do("wait 0.03");
+        Assert.True(LoadingManager.CONNECTED);
+        LootLocker.Requests.LootLockerSDKManager.Reachable = false;
+        Assert.Contains("scenes: DontDestroyOnLoad, Menu", play.Do("wait 3", "show"));
+        Assert.Null(LoadingManager.PLAYER_NAME);
+    }
+
+    [Fact]
     public void UnreachableSignInStartsOfflineThenOpensTheMenu()
     {
         var play = new Play(offline: true);

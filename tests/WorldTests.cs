@@ -44,6 +44,16 @@ public class WorldTests
     }
 
     [Fact]
+    public void OnlinePlayWithoutTheCloudSaysSoAndReturnsToTheMenu()
+    {
+        var play = new Play(name: "Ann");
+        play.Do("wait 1.5");
+        NetworkRunner.Reachable = false;
+        Assert.Contains("Status: \"Connection failed - Returning to the menu...\"", play.Do("click PlayOnline", "wait 0.3", "show WorldLoading"));
+        Assert.Contains("scenes: DontDestroyOnLoad, Menu", play.Do("wait 1", "show"));
+    }
+
+    [Fact]
     public void OfflinePlayRestoresTheSaveAndSaveWritesItBack()
     {
         var play = new Play(offline: true, save: Save);

@@ -15,6 +15,7 @@ public class ItemScript : Entity
     public int amount;
 
     bool initialized;
+    bool pickedUp;
 
     public void Init()
     {
@@ -49,8 +50,9 @@ public class ItemScript : Entity
 
     void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.TryGetComponent(out Player player))
+        if (!pickedUp && collision.TryGetComponent(out Player player) && player == Player.Instance)
         {
+            pickedUp = true;
             move.Kill(false);
             Inventory.PickupItem(new ItemSlot(item, amount));
             var t = transform.DOScale(0f, 0.2f);

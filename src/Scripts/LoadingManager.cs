@@ -36,6 +36,7 @@ public class LoadingManager : MonoBehaviour
                     PLAYER_NAME = name.name;
                     ActuallyLoad();
                 }
+                else ActuallyLoad();
             });
         }
         else
@@ -55,6 +56,7 @@ public class LoadingManager : MonoBehaviour
             PLAYER_NAME = name.name;
             ActuallyLoad();
         }
+        else ActuallyLoad();
     }
 
     void CallLoad() 

@@ -32,7 +32,7 @@ public class Player : NetworkBehaviour
 
     private void Awake()
     {
-        Initialized = false;
+        if (Instance == null) Initialized = false;
         netObj = GetComponent<NetworkObject>();
         netTransform = GetComponent<NetworkTransform>();
         Movement = GetComponent<PlayerMovement>();

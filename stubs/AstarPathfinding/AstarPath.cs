@@ -4,7 +4,7 @@ using UnityEngine;
 public class AstarPath : MonoBehaviour
 {
     public Pathfinding.NavGraph[] graphs = { new Pathfinding.GridGraph() };
-    public void ScanAsync() { foreach (var g in graphs) g.Scan(); }
+    public void Scan() { foreach (var g in graphs) g.Scan(); }
 }
 
 namespace Pathfinding

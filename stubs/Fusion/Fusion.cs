@@ -1,6 +1,7 @@
 // Stand-in for Photon Fusion and its cloud (a game's server, not rebuilt): one session inside this process, with the
-// local player as its only player. Spawned behaviours get their runner and state authority, [Networked] properties
-// with OnChanged are compared every frame, and [Rpc] methods just run.
+// local player as its only player; a Shared session fails while the host makes the cloud unreachable. Spawned
+// behaviours get their runner and state authority, [Networked] properties with OnChanged are compared every frame,
+// and [Rpc] methods just run.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,7 +59,10 @@ namespace Fusion
         public int PlayerCount;
     }
 
-    public class StartGameResult { }
+    public class StartGameResult
+    {
+        public bool Ok;
+    }
 
     public class NetworkObject : Behaviour
     {
@@ -83,6 +87,7 @@ namespace Fusion
 
     public class NetworkRunner : MonoBehaviour
     {
+        public static bool Reachable = true;
         public bool ProvideInput;
         public GameMode GameMode { get; private set; }
         public string SessionName { get; private set; }
@@ -96,13 +101,14 @@ namespace Fusion
 
         public Task<StartGameResult> StartGame(StartGameArgs args)
         {
+            if (args.GameMode == GameMode.Shared && !Reachable) return Task.FromResult(new StartGameResult());
             GameMode = args.GameMode;
             SessionName = args.SessionName ?? Guid.NewGuid().ToString();
             Debug.Log($"Fusion: started a {GameMode} session \"{SessionName}\" on scene {args.Scene}");
             var player = new PlayerRef { PlayerId = ActivePlayers.Count + 1 };
             ActivePlayers.Add(player);
             callbacks.ToList().ForEach(c => c.OnPlayerJoined(this, player));
-            return Task.FromResult(new StartGameResult());
+            return Task.FromResult(new StartGameResult { Ok = true });
         }
 
         public NetworkObject Spawn(NetworkPrefabRef prefab, Vector3 position, Quaternion rotation, PlayerRef? inputAuthority = null) =>

@@ -148,8 +148,6 @@ public class TileGenerator : MonoBehaviour
         grid.SetDimensions(size / 50, size / 50, 0.5f);
         grid.center = Vector2.zero;
 
-        pathGrid.ScanAsync();
-
         float[,] heights = new float[size, size];
         
         // generate falloff
@@ -173,6 +171,7 @@ public class TileGenerator : MonoBehaviour
                     GenerateHeight(i / biomeDetail + instance.Seed, j / biomeDetail + instance.Seed, biomeType));
             }
         
+        pathGrid.Scan();
         envman.Init();
         
         // finds the closest tile to 0 0

@@ -60,6 +60,7 @@ public class GameStarter : MonoBehaviour, INetworkRunnerCallbacks
             Scene = SceneManager.GetActiveScene().buildIndex,
             SceneManager = gameObject.AddComponent<NetworkSceneManagerDefault>()
         });
+        if (!result.Ok) Failed();
     }
 
     async void SinglePlayer()
@@ -71,7 +72,13 @@ public class GameStarter : MonoBehaviour, INetworkRunnerCallbacks
             SceneManager = gameObject.AddComponent<NetworkSceneManagerDefault>(),
             PlayerCount = 1
         });
+        if (!result.Ok) Failed();
+    }
 
+    void Failed()
+    {
+        WorldLoadingManager.instance.SetText("Connection failed - Returning to the menu...");
+        this.DOAfter(() => SceneManager.LoadScene("Menu"), 1);
     }
 
     /*------------------------------------------
