@@ -130,12 +130,12 @@ public class PreviewGenerator : MonoBehaviour
 
     private bool IsNeigh(ref Color[,] pxls, ref int x, ref int y)
     {
-        return CheckO(x - 1, y - 1, ref pxls) || CheckO(x + 1, y - 1, ref pxls) || CheckO(x + 1, y + 1, ref pxls) ||
-               CheckO(x - 1, y + 1, ref pxls) || CheckO(x + 1, y, ref pxls) || CheckO(x - 1, y, ref pxls) ||
-               CheckO(x, y + 1, ref pxls) || CheckO(x, y - 1, ref pxls);
+        return IsLand(x - 1, y - 1, ref pxls) || IsLand(x + 1, y - 1, ref pxls) || IsLand(x + 1, y + 1, ref pxls) ||
+               IsLand(x - 1, y + 1, ref pxls) || IsLand(x + 1, y, ref pxls) || IsLand(x - 1, y, ref pxls) ||
+               IsLand(x, y + 1, ref pxls) || IsLand(x, y - 1, ref pxls);
     }
 
-    private bool CheckO(int _x, int _y, ref Color[,] pxls)
+    private bool IsLand(int _x, int _y, ref Color[,] pxls)
     {
         if (_x < 0 || _y < 0)
             return false;
@@ -149,8 +149,8 @@ public class PreviewGenerator : MonoBehaviour
 
     private void GenerateColor(int x, int y, float h, float b, ref Color[,] pxls)
     {
-        GeneratedTiles x1 = tileLayers.GetClosest(h);
-        var t = x1.GetTiles(b, biomeHeights).GetItem();
+        GeneratedTiles layer = tileLayers.GetClosest(h);
+        var t = layer.GetTiles(b, biomeHeights).GetItem();
         
         var col = GetAvgCol(t, ref pxls);
         
@@ -160,8 +160,8 @@ public class PreviewGenerator : MonoBehaviour
 
     private Color GetAvgCol(Tile t, ref Color[,] pxls)
     {
-        if (tcol.TryGetValue(t, out var tex))
-            return tex;
+        if (tcol.TryGetValue(t, out var col))
+            return col;
 
         if (t == waterTile)
             return BG;

@@ -286,9 +286,7 @@ public class TileGenerator : MonoBehaviour
         
         WorldLoadingManager.instance.SetText("Generating entities...");
         
-        GameStarter runner = GameStarter.Instance;
-
-        NetworkRunner r = runner.runner;
+        NetworkRunner runner = GameStarter.Instance.runner;
         EntityManagerTransform = envman.transform;
         
         GameManager.Instance.Rpc_EntitiesGenerated();
@@ -309,7 +307,7 @@ public class TileGenerator : MonoBehaviour
                     // get random spawn
                     Entity spawnedEntity = interactionTile.spawns.GetItem();
                     // spawn it
-                    Entity spawned = r.Spawn(spawnedEntity, new Vector2(i, j) * .5f, Quaternion.identity);
+                    Entity spawned = runner.Spawn(spawnedEntity, new Vector2(i, j) * .5f, Quaternion.identity);
                     generatedEntities.Add(spawned);
                 }
             }

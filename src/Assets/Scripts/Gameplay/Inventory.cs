@@ -19,9 +19,9 @@ public static class Inventory
     
     public static void PickupItem(ItemSlot slot)
     {
-        var item = ItemInventory.FindIndex(x => x.item == slot.item);
-        if(item != -1)
-            ItemInventory[item].amount += slot.amount;
+        var index = ItemInventory.FindIndex(x => x.item == slot.item);
+        if(index != -1)
+            ItemInventory[index].amount += slot.amount;
         else
             ItemInventory.Add(slot);
             
@@ -32,9 +32,9 @@ public static class Inventory
     {
         slots.ForEach(slot =>
         {
-            var item = ItemInventory.FindIndex(x => x.item == slot.item);
-            if(item != -1)
-                ItemInventory[item].amount += slot.amount;
+            var index = ItemInventory.FindIndex(x => x.item == slot.item);
+            if(index != -1)
+                ItemInventory[index].amount += slot.amount;
             else
                 ItemInventory.Add(slot);
         });

@@ -7,12 +7,12 @@ public class EaseTester : MonoBehaviour
     private void FixedUpdate()
     {
         lr.positionCount = points;
-        Vector3[] ponts = new Vector3[points];
+        Vector3[] positions = new Vector3[points];
 
         for (int i = 0; i < points; i++)
         {
-            ponts[i] = new Vector2(i, EaseMethods.OutSine(0.2f * i) * 55f);
+            positions[i] = new Vector2(i, EaseMethods.OutSine(0.2f * i) * 55f);
         }
-        lr.SetPositions(ponts);
+        lr.SetPositions(positions);
     }
 }
