@@ -34,9 +34,7 @@ public class GameManager : NetworkBehaviour
     {
         netObject = GetComponent<NetworkObject>();
 
-        bool newCurrentSaveIsNull = CurrentSave == null;
-
-        if (newCurrentSaveIsNull)
+        if (CurrentSave == null)
         {
             CurrentSave = new SaveSlot();
             if (SaveManager.HasKey(LoadingManager.PLAYER_ID))
@@ -53,13 +51,11 @@ public class GameManager : NetworkBehaviour
             });
             Inventory.PickupItems(inventory);
             var scene = SceneInformation.instance;
-            if (newCurrentSaveIsNull && scene.world.SavePosition) 
+            if (scene.world.SavePosition) 
             {
                 Player.Instance.transform.position = CurrentSave.lastPos;
             }
-            var stats = CurrentSave.stats.ToList(); 
-            Inventory.Stats = 
-                stats;
+            Inventory.Stats = CurrentSave.stats.ToList();
             Inventory.XP = CurrentSave.XP;
         }
     }

@@ -142,9 +142,7 @@ public class PreviewGenerator : MonoBehaviour
         if (_x > pxls.GetLength(0) -1 || _y > pxls.GetLength(1)-1)
             return false;
         var col = pxls[_x, _y];
-        var bg = col != BG;
-        var bl = col != Color.black;
-        return bg && bl;
+        return col != BG && col != Color.black;
     }
 
     private void GenerateColor(int x, int y, float h, float b, ref Color[,] pxls)

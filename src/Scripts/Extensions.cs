@@ -23,13 +23,12 @@ public static class Extensions
 
     public static GeneratedTiles GetClosest(this List<GeneratedTiles> l, float h)
     {
-        var targ = h;
         GeneratedTiles closest = null;
         float closeNum = 100;
 
         foreach (var t in l)
         {
-            var newNum = Mathf.Abs(targ - t.place);
+            var newNum = Mathf.Abs(h - t.place);
             if(newNum < 0.01f)
                 return t;
             if (newNum < closeNum)
@@ -42,12 +41,7 @@ public static class Extensions
     }
     public static InteractionTile GetITile(this Tile t)
     {
-        var find1 = resItiles.Find(x => x.tiles.Contains(t));
-        if (find1 != null)
-        {
-            return find1;
-        }   
-        return null;
+        return resItiles.Find(x => x.tiles.Contains(t));
     }
     
 

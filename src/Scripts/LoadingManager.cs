@@ -50,8 +50,7 @@ public class LoadingManager : MonoBehaviour
     }
     void UsernameSet(PlayerNameResponse name)
     {
-        var success = name.success;
-        if (success)
+        if (name.success)
         {
             PLAYER_NAME = name.name;
             ActuallyLoad();

@@ -86,8 +86,7 @@ public class PlayerHand : MonoBehaviour
 
         child.Active = !psm.swimming && !movement.inVoid;
 
-        Vector2 worldPosition = Vector2.zero;
-        worldPosition = Camera.main.ScreenToWorldPoint(aim);
+        Vector2 worldPosition = Camera.main.ScreenToWorldPoint(aim);
 
         TmousePos.position = worldPosition;
         
@@ -113,8 +112,7 @@ public class PlayerHand : MonoBehaviour
     public void Rotate()
     {
         rotate = true;
-        Vector2 worldPosition = Vector2.zero;
-        worldPosition = Camera.main.ScreenToWorldPoint(aim);
+        Vector2 worldPosition = Camera.main.ScreenToWorldPoint(aim);
 
         TmousePos.position = worldPosition;
 

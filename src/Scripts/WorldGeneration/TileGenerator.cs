@@ -243,23 +243,17 @@ public class TileGenerator : MonoBehaviour
         {
             case NoiseType.Perlin:
                 {
-                    float height = Mathf.PerlinNoise(x, y);
-
-                    return height;
+                    return Mathf.PerlinNoise(x, y);
                 }
             case NoiseType.Voronoi:
                 {
                     Voronoi noise = new Voronoi(voronoiFreq, voronoiDispl, 1, true);
-                    float height = (float)noise.GetValue(x, y, 0);
-
-                    return height;
+                    return (float)noise.GetValue(x, y, 0);
                 }
             case NoiseType.Billow:
                 {
                     Billow noise = new Billow(billowFreq, billowIacur, billowPersist, billowOctaves, 1, QualityMode.High);
-                    float height = (float)noise.GetValue(x, y, 0);
-
-                    return height;
+                    return (float)noise.GetValue(x, y, 0);
                 }
         }
 

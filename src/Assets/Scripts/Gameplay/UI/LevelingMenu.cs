@@ -22,11 +22,10 @@ public class LevelingMenu : VoidMenu
         statObjects.ForEach(x => Destroy(x?.obj));
         statObjects.Clear();
         
-        var list = Inventory.Stats;
-        statList = list;
+        statList = Inventory.Stats;
         
         int i = 0;
-        foreach (var item in list)
+        foreach (var item in statList)
         {
             var ind = i;
             GameObject g = Instantiate(defaultStat, statParent);
@@ -89,8 +88,7 @@ public class LevelingMenu : VoidMenu
 
     int GetXP(int Lvl)
     {
-        int Cost = Mathf.FloorToInt(0.02f * Lvl * Mathf.Pow(Lvl + 81, 1.3f) * 0.1f + 1);
-        return Cost;
+        return Mathf.FloorToInt(0.02f * Lvl * Mathf.Pow(Lvl + 81, 1.3f) * 0.1f + 1);
     }
 
     int GetTotalXp(int start, int level)
@@ -131,16 +129,14 @@ public class LevelingMenu : VoidMenu
         int before = GetTotalXp(GetTotalLVL(), GetTotalNewLVL());
         if (before > Inventory.XP) return;
 
-        var l = statList;
-        
         foreach (var o in statObjects)
         {
-            Stat s = l.Find(x => x.Name == o.statistic.Name);
+            Stat s = statList.Find(x => x.Name == o.statistic.Name);
             s.Level += o.increase;
             o.increase = 0;
         }
 
-        Inventory.Stats = l;
+        Inventory.Stats = statList;
         Inventory.XP -= before;
         Inventory.UpdateStats?.Invoke();
         UpdateSlots();
